@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Starts the MariaDB server that the plug-in uses, creates database gardelor and user pos,
-# and loads the schema. Safe to run again.
+# and loads the schema and POS_INTERFACE row 1. Safe to run again.
 set -euo pipefail
 cd "$(dirname "$0")"
 if ! command -v mysqld_safe >/dev/null; then
@@ -16,3 +16,4 @@ mariadb -e "CREATE DATABASE IF NOT EXISTS gardelor;
 CREATE USER IF NOT EXISTS 'pos'@'localhost' IDENTIFIED BY 'pos';
 GRANT ALL ON gardelor.* TO 'pos'@'localhost';"
 mariadb gardelor < schema.sql
+mariadb gardelor < pos_interface.sql
