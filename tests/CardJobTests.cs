@@ -45,6 +45,11 @@ namespace GardeLor.Tests
                 new { NAME = name, APPKEY = appkey, URL = url, VAL1 = merchantId });
         }
 
+        public void PutRow1Back()
+        {
+            PutRow1("test", "test-key", url, "MT01");
+        }
+
         public void Dispose()
         {
             Server.Stop();
@@ -137,6 +142,27 @@ namespace GardeLor.Tests
             Assert.True(PosProc.General(Trade("PAY", order, "T2", "1.00"), out res, out msg));
             Assert.True(PosProc.General(Trade("PAY", order, "T2", "1.00"), out res, out msg));
             Assert.Single(Rows(order).Rows.Cast<DataRow>());
+        }
+
+        [Fact]
+        public void AMissingInterfaceRowGivesItsMessage()
+        {
+            DbHelper.InsertOrUpdateSqlWithTran("delete from POS_INTERFACE where ID = :ID", new { ID = 1 });
+            try
+            {
+                bool ok = PosProc.General(new { TradeType = "QUERY", Cardno = "TC0001", Card_sn = "TSN1" }, out object res, out MsgInfo msg);
+                Assert.False(ok);
+                Assert.Equal("01", ((R_Innner_Resp)res).ReturnCode);
+                Assert.Contains("此接口参数未定义", msg.msg);
+
+                ok = PosProc.General(Trade("PAY", NewOrder(), "T1", "1.00"), out res, out msg);
+                Assert.False(ok);
+                Assert.Contains("此接口参数未定义", msg.msg);
+            }
+            finally
+            {
+                fixture.PutRow1Back();
+            }
         }
 
         private static string JsonValue(object data, string name)

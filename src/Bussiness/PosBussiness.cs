@@ -68,11 +68,11 @@ namespace GardeLor.Bussiness
             InterfaceParam ifeparam = null;
             bool bRet = false;
             // Resolves merchant id, app key and base URL from the stored interface settings. On
-            // failure this returns false with msg still null and errMsg discarded, so callers get
-            // no message.
+            // failure this returns false with errMsg in msg.
             bRet = PosDBProc.GetInterfaceParam(req.interfaceId, out ifeparam, out errMsg);
             if (!bRet)
             {
+                msg = ErrorMsg.E2001(errMsg);
                 return bRet;
             }
 
@@ -137,6 +137,7 @@ namespace GardeLor.Bussiness
             bRet = PosDBProc.GetInterfaceParam(req.interfaceId, out ifeparam, out errMsg);
             if (!bRet)
             {
+                msg = ErrorMsg.E2001(errMsg);
                 return bRet;
             }
 
@@ -225,6 +226,7 @@ namespace GardeLor.Bussiness
             bRet = PosDBProc.GetInterfaceParam(req.interfaceId, out ifeparam, out errMsg);
             if (!bRet)
             {
+                msg = ErrorMsg.E2001(errMsg);
                 return bRet;
             }
 

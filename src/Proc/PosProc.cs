@@ -116,8 +116,7 @@ namespace GardeLor.Proc
             else
             {
                 _R_INNER_RESP.ReturnCode = "01";
-                // msgInfo comes from QueryInfo on failure. If QueryInfo leaves it null, this line
-                // throws.
+                // msgInfo comes from QueryInfo on failure.
                 _R_INNER_RESP.ReturnMsg = "储值卡查询失败:" + msgInfo.msg;
             }
 
