@@ -34,7 +34,7 @@ namespace GardeLor.Tests
             probe.Stop();
             Server = new CardServer(url, CardsJson);
             Server.Start();
-            PutRow1("test", "test-key", url, "MT01");
+            PutRow1Back();
         }
 
         public Card Card => Server.Cards.Single();
