@@ -130,6 +130,19 @@ namespace GardeLor.Tests
             Assert.Equal(fixture.Card.card_balance.ToString("0.00"), row["PARAM1"]);
         }
 
+        [Theory]
+        [InlineData("PAY")]
+        [InlineData("REFUND")]
+        public void APayOrRefundThatCannotBeWrittenIsNotReportedAsSuccess(string tradeType)
+        {
+            // ORDER_PAYMENT_DETAIL.ORDERNO holds 64 characters, so the card is charged and the row is refused.
+            bool ok = PosProc.General(Trade(tradeType, NewOrder() + new string('9', 40), "T1", "1.00"), out object res, out MsgInfo msg);
+
+            Assert.False(ok);
+            Assert.Equal("01", ((R_Innner_Resp)res).ReturnCode);
+            Assert.Contains("SavePayment_o2o", msg.msg);
+        }
+
         [Fact]
         public void PayOverTheBalanceIsRefusedAndAPaySentTwiceWritesOneRow()
         {

@@ -45,7 +45,7 @@ namespace GardeLor.Tests
         public void ChannelTypesMapToTheirWireNames()
         {
             Assert.Equal("WECHAT", CommonData.GetChannelType(ChannelType.CT_WX));
-            Assert.Equal("", CommonData.GetChannelType(ChannelType.CT_YLEWM));
+            Assert.Equal("YLEWM", CommonData.GetChannelType(ChannelType.CT_YLEWM));
         }
 
         [Fact]

@@ -162,16 +162,22 @@ namespace GardeLor.Proc
                 _R_INNER_RESP.ReturnCode = "00";
                 _R_INNER_RESP.ReturnMsg = "储值卡消费成功";
                 _R_INNER_RESP.Data = _R_CzkPay.data;
-                // A failed local write does not undo the card charge, and the call still reports
-                // success. Only an exception is logged; a false return from SavePaymentDetail is
-                // not checked.
+                // A failed local write does not undo the card charge, but the call then reports
+                // failure, with the card's reply still in Data and the reason in msgInfo.
                 try
                 {
-                    PosDBProc.SavePaymentDetail(innerReqObj.TradeType, _P_CzkPay, _R_CzkPay.data, out msgInfo);
+                    bResult = PosDBProc.SavePaymentDetail(innerReqObj.TradeType, _P_CzkPay, _R_CzkPay.data, out msgInfo);
                 }
                 catch(Exception e)
                 {
+                    bResult = false;
+                    msgInfo = ErrorMsg.E2001("写表失败：" + e.Message);
                     LogHelper.Info("写表失败："+e.Message,"");
+                }
+                if (!bResult)
+                {
+                    _R_INNER_RESP.ReturnCode = "01";
+                    _R_INNER_RESP.ReturnMsg = "储值卡消费成功,写表失败";
                 }
             }
             else
@@ -223,11 +229,18 @@ namespace GardeLor.Proc
                 _R_INNER_RESP.Data = _R_CzkPay.data;
                 try
                 {
-                    PosDBProc.SavePaymentDetail(innerReqObj.TradeType, _P_CzkPay, _R_CzkPay.data, out msgInfo);
+                    bResult = PosDBProc.SavePaymentDetail(innerReqObj.TradeType, _P_CzkPay, _R_CzkPay.data, out msgInfo);
                 }
                 catch (Exception e)
                 {
+                    bResult = false;
+                    msgInfo = ErrorMsg.E2001("写表失败：" + e.Message);
                     LogHelper.Info("写表失败：" + e.Message, "");
+                }
+                if (!bResult)
+                {
+                    _R_INNER_RESP.ReturnCode = "01";
+                    _R_INNER_RESP.ReturnMsg = "储值卡退款成功,写表失败";
                 }
             }
             else
@@ -304,8 +317,8 @@ namespace GardeLor.Proc
                 ((P_CzkPay)req).Card_sn = reqObj.Card_sn;
                 ((P_CzkPay)req).Shop_id = reqObj.Fdbh;
                 // Cash_id is capped at 4 characters and Cashier_no at 5. For example, Sktno
-                // "001234" becomes "0012". A null Sktno or Casherid throws here.
-                if(reqObj.Sktno.Length>4)
+                // "001234" becomes "0012". A null Sktno or Casherid is passed on as null.
+                if(reqObj.Sktno?.Length>4)
                 {
                     ((P_CzkPay)req).Cash_id = reqObj.Sktno.Substring(0, 4);
                 }
@@ -313,7 +326,7 @@ namespace GardeLor.Proc
                 {
                     ((P_CzkPay)req).Cash_id = reqObj.Sktno;
                 }
-                if (reqObj.Casherid.Length > 5)
+                if (reqObj.Casherid?.Length > 5)
                 {
                     ((P_CzkPay)req).Cashier_no = reqObj.Casherid.Substring(0, 5);
                 }
@@ -334,7 +347,7 @@ namespace GardeLor.Proc
                 ((P_CzkPay)req).Card_no = reqObj.Cardno;
                 ((P_CzkPay)req).Card_sn = reqObj.Card_sn;
                 ((P_CzkPay)req).Shop_id = reqObj.Fdbh;
-                if (reqObj.Sktno.Length > 4)
+                if (reqObj.Sktno?.Length > 4)
                 {
                     ((P_CzkPay)req).Cash_id = reqObj.Sktno.Substring(0, 4);
                 }
@@ -342,7 +355,7 @@ namespace GardeLor.Proc
                 {
                     ((P_CzkPay)req).Cash_id = reqObj.Sktno;
                 }
-                if (reqObj.Casherid.Length > 5)
+                if (reqObj.Casherid?.Length > 5)
                 {
                     ((P_CzkPay)req).Cashier_no = reqObj.Casherid.Substring(0, 5);
                 }
