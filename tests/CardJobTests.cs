@@ -135,7 +135,7 @@ namespace GardeLor.Tests
         [InlineData("REFUND")]
         public void APayOrRefundThatCannotBeWrittenIsNotReportedAsSuccess(string tradeType)
         {
-            // ORDER_PAYMENT_DETAIL.ORDERNO holds 64 characters, so the card is charged and the row is refused.
+            // ORDER_PAYMENT_DETAIL.ORDERNO holds 64 characters, so the card call succeeds and the row is refused.
             bool ok = PosProc.General(Trade(tradeType, NewOrder() + new string('9', 40), "T1", "1.00"), out object res, out MsgInfo msg);
 
             Assert.False(ok);
