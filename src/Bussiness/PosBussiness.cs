@@ -25,7 +25,6 @@ namespace GardeLor.Bussiness
         public static bool GetCertificate(P_GetCertificate req, out R_GetCertificate res, out MsgInfo msg)
         {
             msg = null;
-            string errMsg = string.Empty;
             res = null;
             SortedDictionary<string, string> sParams = new SortedDictionary<string, string>();
             sParams.Add("merchant_id", req.merchant_id);
@@ -39,7 +38,6 @@ namespace GardeLor.Bussiness
             string rep = string.Empty;
             if (NetUtils.PostTrans_Json(req.url, sig, ref rep))
             {
-                res = new R_GetCertificate();
                 res = JsonHelper.FromJson<R_GetCertificate>(rep);
                 // Only code is checked here; unlike the card calls, errcode/errmsg are not
                 // consulted.
@@ -95,9 +93,7 @@ namespace GardeLor.Bussiness
             // URL must end with a separator.
             if (NetUtils.PostTrans_Json(ifeparam.Url + "query", sig, ref rep))
             {
-                res = new R_CzkQuery();
-                // The new R_CzkQuery above is replaced at once by the parsed reply. If the reply
-                // parses to null, the field access below throws.
+                // If the reply parses to null, the field access below throws.
                 res = JsonHelper.FromJson<R_CzkQuery>(rep);
                 // The call fails if either errcode or code is nonzero. errmsg is preferred for the
                 // text and msg is the fallback.
@@ -151,15 +147,14 @@ namespace GardeLor.Bussiness
             pgc.merchant_id = req.Merchant_id;
             pgc.secret = appkey;
             pgc.url = ifeparam.Url + "cert";
-            R_GetCertificate rgc = new R_GetCertificate();
+            R_GetCertificate rgc;
             bRet = GetCertificate(pgc,out rgc,out msg);
             if (!bRet)
             {
                 return bRet;
             }
-            CertificateInfo czkcert = new CertificateInfo();
             // rgc.data is round-tripped through JSON to turn it into a typed CertificateInfo.
-            czkcert = JsonHelper.FromJson<CertificateInfo>(JsonHelper.ToJson(rgc.data));
+            CertificateInfo czkcert = JsonHelper.FromJson<CertificateInfo>(JsonHelper.ToJson(rgc.data));
             req.Certificate = czkcert.certificate;
 
             //验签
@@ -189,7 +184,6 @@ namespace GardeLor.Bussiness
             string rep = string.Empty;
             if (NetUtils.PostTrans_Json(ifeparam.Url + "pay", sig, ref rep))
             {
-                res = new R_CzkPay();
                 res = JsonHelper.FromJson<R_CzkPay>(rep);
                 if (res.errcode != 0 ||
                     res.code != 0)
@@ -240,14 +234,13 @@ namespace GardeLor.Bussiness
             pgc.merchant_id = req.Merchant_id;
             pgc.secret = appkey;
             pgc.url = ifeparam.Url + "cert";
-            R_GetCertificate rgc = new R_GetCertificate();
+            R_GetCertificate rgc;
             bRet = GetCertificate(pgc, out rgc, out msg);
             if (!bRet)
             {
                 return bRet;
             }
-            CertificateInfo czkcert = new CertificateInfo();
-            czkcert = JsonHelper.FromJson<CertificateInfo>(JsonHelper.ToJson(rgc.data));
+            CertificateInfo czkcert = JsonHelper.FromJson<CertificateInfo>(JsonHelper.ToJson(rgc.data));
             req.Certificate = czkcert.certificate;
 
             //验签
@@ -273,7 +266,6 @@ namespace GardeLor.Bussiness
             string rep = string.Empty;
             if (NetUtils.PostTrans_Json(ifeparam.Url + "refund", sig, ref rep))
             {
-                res = new R_CzkPay();
                 res = JsonHelper.FromJson<R_CzkPay>(rep);
                 if (res.errcode != 0 ||
                     res.code != 0)

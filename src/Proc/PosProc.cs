@@ -77,21 +77,16 @@ namespace GardeLor.Proc
             msgInfo = null;
 
             //转为针对此接口请求数据的结构
-            P_CzkQuery _P_CzkQuery = new P_CzkQuery();
+            P_CzkQuery _P_CzkQuery;
 
             object reqObj = null;
             //转为针对此接口请求数据的结构
             MakeRequest(innerReqObj, out reqObj, out msgInfo);
 
-            // MakeRequest builds a P_CzkQuery only when TradeType is INTERFACE_QUERY. For any
-            // other type, reqObj stays null and the cast yields null.
-            _P_CzkQuery = (P_CzkQuery)reqObj;
-
-
             try
             {
-                // The cast result is replaced by a JSON copy of reqObj, so fields without a JSON
-                // mapping are not carried over.
+                // reqObj is copied through JSON, so fields without a JSON mapping are not carried
+                // over.
                 _P_CzkQuery = JsonHelper.FromJson<P_CzkQuery>(JsonHelper.ToJson(reqObj));
             }
             catch (Exception e)
@@ -100,7 +95,7 @@ namespace GardeLor.Proc
                 return false;
             }
 
-            R_CzkQuery _R_CzkQuery = new R_CzkQuery();
+            R_CzkQuery _R_CzkQuery;
             //调用查询接口
             bool bResult = PosBussiness.QueryInfo(_P_CzkQuery,out _R_CzkQuery, out msgInfo);
 
@@ -132,14 +127,11 @@ namespace GardeLor.Proc
             msgInfo = null;
 
             //转为针对此接口请求数据的结构
-            P_CzkPay _P_CzkPay = new P_CzkPay();
+            P_CzkPay _P_CzkPay;
 
             object reqObj = null;
             //转为针对此接口请求数据的结构
             MakeRequest(innerReqObj, out reqObj, out msgInfo);
-
-            _P_CzkPay = (P_CzkPay)reqObj;
-
 
             try
             {
@@ -152,7 +144,7 @@ namespace GardeLor.Proc
             }
 
             bool bResult = false;
-            R_CzkPay _R_CzkPay = new R_CzkPay();
+            R_CzkPay _R_CzkPay;
             // The card service is charged before anything is written locally.
             bResult = PosBussiness.CZKPay(_P_CzkPay, out _R_CzkPay, out msgInfo);
             //区分成功或失败
@@ -197,13 +189,11 @@ namespace GardeLor.Proc
             msgInfo = null;
 
             //转为针对此接口请求数据的结构
-            P_CzkPay _P_CzkPay = new P_CzkPay();
+            P_CzkPay _P_CzkPay;
 
             object reqObj = null;
             //转为针对此接口请求数据的结构
             MakeRequest(innerReqObj, out reqObj, out msgInfo);
-
-            _P_CzkPay = (P_CzkPay)reqObj;
 
             try
             {
@@ -216,7 +206,7 @@ namespace GardeLor.Proc
             }
 
             bool bResult = false;
-            R_CzkPay _R_CzkPay = new R_CzkPay();
+            R_CzkPay _R_CzkPay;
             // Refunds reuse P_CzkPay. MakeRequest fills Refund_amount instead of Payment_amount.
             bResult = PosBussiness.CZKRefund(_P_CzkPay, out _R_CzkPay, out msgInfo);
 
@@ -385,9 +375,6 @@ namespace GardeLor.Proc
         {
             msgInfo = null;
             _Innner_Resp = new R_Innner_Resp();
-            // The result is unused. The cast throws InvalidCastException if resObj is not a
-            // BaseResponse.
-            BaseResponse _BaseResp = (BaseResponse)resObj;
             return true;
         }
     }
