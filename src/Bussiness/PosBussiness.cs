@@ -29,14 +29,14 @@ namespace GardeLor.Bussiness
             SortedDictionary<string, string> sParams = new SortedDictionary<string, string>();
             sParams.Add("merchant_id", req.merchant_id);
             // The certificate request signs only merchant_id, keyed with the merchant secret.
-            string Sign = PosBussiness.Encrypt_hmacsha256(MakeRequestString2(sParams), req.secret);
+            string Sign = PosBussiness.Encrypt_hmacsha256(MakeRequestString(sParams), req.secret);
             req.sign = Sign;
 
             // secret and url are left out of the posted JSON, so the key is used for signing but
             // never sent.
-            string sig = JsonHelper.ToJson(req, false, new string[] { "secret", "url" });
+            string reqJson = JsonHelper.ToJson(req, false, new string[] { "secret", "url" });
             string rep = string.Empty;
-            if (NetUtils.PostTrans_Json(req.url, sig, ref rep))
+            if (NetUtils.PostTrans_Json(req.url, reqJson, ref rep))
             {
                 res = JsonHelper.FromJson<R_GetCertificate>(rep);
                 // Only code is checked here; unlike the card calls, errcode/errmsg are not
@@ -84,14 +84,14 @@ namespace GardeLor.Bussiness
             sParams.Add("merchant_id", req.Merchant_id);
             sParams.Add("card_no", req.Card_no);
             sParams.Add("card_sn", req.Card_sn);
-            string Sign = PosBussiness.Encrypt_hmacsha256(MakeRequestString2(sParams), appkey);
+            string Sign = PosBussiness.Encrypt_hmacsha256(MakeRequestString(sParams), appkey);
             req.Sign = Sign;
 
-            string sig = JsonHelper.ToJson(req, false, new string[] { "interfaceId" });
+            string reqJson = JsonHelper.ToJson(req, false, new string[] { "interfaceId" });
             string rep = string.Empty;
             // Endpoints are formed by appending the action name to the stored base URL, so that
             // URL must end with a separator.
-            if (NetUtils.PostTrans_Json(ifeparam.Url + "query", sig, ref rep))
+            if (NetUtils.PostTrans_Json(ifeparam.Url + "query", reqJson, ref rep))
             {
                 // If the reply parses to null, the field access below throws.
                 res = JsonHelper.FromJson<R_CzkQuery>(rep);
@@ -174,15 +174,15 @@ namespace GardeLor.Bussiness
 
             // Sign is computed before serialization and must be the last field set. Changing any
             // signed field after this point makes the posted body disagree with its signature.
-            string Sign = PosBussiness.Encrypt_hmacsha256(MakeRequestString2(sParams), appkey);
+            string Sign = PosBussiness.Encrypt_hmacsha256(MakeRequestString(sParams), appkey);
             req.Sign = Sign;
 
 
             // interfaceId, orderNo and guid are for local use and are left out of the posted JSON;
             // every other property of req is sent, including Sign and Certificate.
-            string sig = JsonHelper.ToJson(req, false, new string[] { "interfaceId","orderNo","guid" });
+            string reqJson = JsonHelper.ToJson(req, false, new string[] { "interfaceId","orderNo","guid" });
             string rep = string.Empty;
-            if (NetUtils.PostTrans_Json(ifeparam.Url + "pay", sig, ref rep))
+            if (NetUtils.PostTrans_Json(ifeparam.Url + "pay", reqJson, ref rep))
             {
                 res = JsonHelper.FromJson<R_CzkPay>(rep);
                 if (res.errcode != 0 ||
@@ -258,13 +258,13 @@ namespace GardeLor.Bussiness
             sParams.Add("refund_amount", req.Refund_amount);
             sParams.Add("certificate", req.Certificate);
 
-            string Sign = PosBussiness.Encrypt_hmacsha256(MakeRequestString2(sParams), appkey);
+            string Sign = PosBussiness.Encrypt_hmacsha256(MakeRequestString(sParams), appkey);
             req.Sign = Sign;
 
 
-            string sig = JsonHelper.ToJson(req, false, new string[] { "interfaceId", "orderNo", "guid" });
+            string reqJson = JsonHelper.ToJson(req, false, new string[] { "interfaceId", "orderNo", "guid" });
             string rep = string.Empty;
-            if (NetUtils.PostTrans_Json(ifeparam.Url + "refund", sig, ref rep))
+            if (NetUtils.PostTrans_Json(ifeparam.Url + "refund", reqJson, ref rep))
             {
                 res = JsonHelper.FromJson<R_CzkPay>(rep);
                 if (res.errcode != 0 ||
@@ -294,7 +294,7 @@ namespace GardeLor.Bussiness
         /// </summary>
         /// <param name="paramsMap"></param>
         /// <returns></returns>
-        private static string MakeRequestString2(SortedDictionary<string, string> paramsMap)
+        private static string MakeRequestString(SortedDictionary<string, string> paramsMap)
         {
             // Builds the string that gets signed: keys in ordinal sorted order (SortedDictionary),
             // joined as key=value pairs with '&'. Entries whose value is null or empty are

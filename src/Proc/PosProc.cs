@@ -247,16 +247,16 @@ namespace GardeLor.Proc
         public static bool Func_QueryPay(string OrderNo , out object resObj, out MsgInfo msgInfo)
         {
             msgInfo = null;
-            bool bResult1 = false;
-            string msg1 = "";
+            bool bResult = false;
+            string msg = "";
             int oldOrderPayMoney = 0;
             resObj = null;
             //调用取原支付方式方式金额方法
             try
             {
-                // An exception leaves bResult1 false, so the caller sees "01" and the exception
+                // An exception leaves bResult false, so the caller sees "01" and the exception
                 // text goes only to the log.
-                bResult1 = PosDBProc.GetPaymentDetail(OrderNo, out oldOrderPayMoney, out msg1);
+                bResult = PosDBProc.GetPaymentDetail(OrderNo, out oldOrderPayMoney, out msg);
             }
             catch (Exception e)
             {
@@ -264,7 +264,7 @@ namespace GardeLor.Proc
             }
             //区分成功或失败
             R_Innner_Resp _R_INNER_RESP = new R_Innner_Resp();
-            if (bResult1)
+            if (bResult)
             {
                 _R_INNER_RESP.ReturnCode = "00";
                 _R_INNER_RESP.ReturnMsg = "储值卡查询原单成功";
@@ -277,7 +277,7 @@ namespace GardeLor.Proc
                 _R_INNER_RESP.ReturnMsg = "储值卡查询原单失败";
             }
             resObj = _R_INNER_RESP;
-            return bResult1;
+            return bResult;
         }
 
         /// <summary>
