@@ -6,6 +6,7 @@ using CommonService.PubData;
 using CommonService.Utils.Common;
 using CommonService.Utils.Db;
 using GardeLor.Data;
+using GardeLor.InnerData;
 
 namespace GardeLor.DBProc
 {
@@ -85,12 +86,12 @@ namespace GardeLor.DBProc
             string tran_amount = "";
             // The stored JYTYPE is "0" for pay and "1" for refund. GetPaymentDetail sums only
             // JYTYPE 0.
-            if (tradeType.Equals("PAY"))
+            if (tradeType.Equals(CommonData.INTERFACE_PAY))
             {
                 tradeType = "0";
                 tran_amount = request.Payment_amount;
             }
-            else if (tradeType.Equals("REFUND"))
+            else if (tradeType.Equals(CommonData.INTERFACE_REFUND))
             {
                 tradeType = "1";
                 tran_amount = request.Refund_amount;

@@ -17,8 +17,7 @@ namespace GardeLor.InnerData
         public const string INTERFACE_QUERY = "QUERY";//查询
         public const string INTERFACE_PAY = "PAY";//支付
         /// <summary>
-        /// This has the same text as TRADETYPE_REFUND. SavePaymentDetail compares against the
-        /// literal strings "PAY" and "REFUND", so these values must stay as they are.
+        /// This has the same text as TRADETYPE_REFUND.
         /// </summary>
         public const string INTERFACE_REFUND = "REFUND";//退款
         public const string INTERFACE_QUERYPAY = "QUERYPAY";//查询支付金额
